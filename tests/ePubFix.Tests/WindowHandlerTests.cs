@@ -52,5 +52,16 @@ namespace ePubFix.Tests
 				Assert.False(pageList.Visible);
 			}
 		}
+
+		[Fact]
+		public void ExitClosesTheWindow()
+		{
+			MForm form = Window.Open();
+			Window.Get<KryptonButton>(form, "cancelButton").PerformClick();
+			Application.DoEvents();
+			Assert.False(form.Visible);
+			Assert.Empty(Application.OpenForms);
+			form.Dispose();
+		}
 	}
 }
