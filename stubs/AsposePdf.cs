@@ -87,26 +87,33 @@ namespace Aspose.Pdf
 		}
 	}
 
-	public class PageCollection
+	/// <summary>
+	/// A list numbered from 1, as pages and annotations are.
+	/// </summary>
+	public class NumberedCollection<T>
 	{
-		private readonly List<Page> pages;
+		internal readonly List<T> Items;
 
-		internal PageCollection(List<Page> pages)
+		internal NumberedCollection(List<T> items)
 		{
-			this.pages = pages;
+			Items = items;
 		}
 
 		public int Count
 		{
-			get { return pages.Count; }
+			get { return Items.Count; }
 		}
 
-		/// <summary>
-		/// Pages are numbered from 1.
-		/// </summary>
-		public Page this[int index]
+		public T this[int index]
 		{
-			get { return pages[index - 1]; }
+			get { return Items[index - 1]; }
+		}
+	}
+
+	public class PageCollection : NumberedCollection<Page>
+	{
+		internal PageCollection(List<Page> pages) : base(pages)
+		{
 		}
 	}
 
@@ -199,31 +206,18 @@ namespace Aspose.Pdf.InteractiveFeatures.Annotations
 		public string Contents { get; private set; }
 	}
 
-	public class AnnotationCollection
+	public class AnnotationCollection : NumberedCollection<FileAttachmentAnnotation>
 	{
-		private readonly List<FileAttachmentAnnotation> items;
-
-		internal AnnotationCollection(List<FileAttachmentAnnotation> items)
+		internal AnnotationCollection(List<FileAttachmentAnnotation> items) : base(items)
 		{
-			this.items = items;
-		}
-
-		public int Count
-		{
-			get { return items.Count; }
 		}
 
 		/// <summary>
-		/// Annotations are numbered from 1; a delete renumbers the ones after it.
+		/// Removes the annotation; the ones after it move up a number.
 		/// </summary>
-		public FileAttachmentAnnotation this[int index]
-		{
-			get { return items[index - 1]; }
-		}
-
 		public void Delete(int index)
 		{
-			items.RemoveAt(index - 1);
+			Items.RemoveAt(index - 1);
 		}
 	}
 }
