@@ -392,7 +392,7 @@ namespace ePubFix
 
 			using (SpeechSynthesizer synthesizer = new SpeechSynthesizer())
 			{
-				synthesizer.SpeakProgress += (sender, e) => wordStarts.Add(e.AudioPosition.TotalSeconds);
+				synthesizer.SpeakProgress += (sender, e) => wordStarts.Add(e.AudioPosition.TotalSeconds.ToString("0.000", CultureInfo.InvariantCulture) + "s");
 				synthesizer.SpeakCompleted += (sender, e) =>
 				{
 					StringBuilder smil = new StringBuilder();
@@ -402,10 +402,10 @@ namespace ePubFix
 					smil.AppendLine("<seq id=\"seq" + pageNumber + "\" epub:textref=\"page" + pageNumber + ".xhtml\">");
 					for (int i = 0; i < wordStarts.Count; i++)
 					{
-						string clip = " clipBegin=\"" + ((double)wordStarts[i]).ToString("0.000", CultureInfo.InvariantCulture) + "s\"";
+						string clip = " clipBegin=\"" + wordStarts[i] + "\"";
 						if (i + 1 < wordStarts.Count)
 						{
-							clip += " clipEnd=\"" + ((double)wordStarts[i + 1]).ToString("0.000", CultureInfo.InvariantCulture) + "s\"";
+							clip += " clipEnd=\"" + wordStarts[i + 1] + "\"";
 						}
 						smil.AppendLine("<par id=\"par" + (i + 1) + "\"><text src=\"page" + pageNumber + ".xhtml#word" + (i + 1) + "\"/><audio src=\"" + audioSource + "\"" + clip + "/></par>");
 					}
