@@ -54,7 +54,7 @@ namespace ePubFix
                     {
                         double e_width = docPdf.Pages[i].Rect.Width - (custom_right + custom_left);
                         double e_height = docPdf.Pages[i].Rect.Height - (custom_bottom + custom_top);
-                        Aspose.Pdf.Rectangle cropBox = new Aspose.Pdf.Rectangle(custom_right, custom_bottom, e_width, e_height);
+                        Aspose.Pdf.Rectangle cropBox = new Aspose.Pdf.Rectangle(custom_left, custom_bottom, custom_left + e_width, custom_bottom + e_height);
                         docPdf.Pages[i].CropBox = cropBox;
                     }
 
@@ -82,6 +82,8 @@ namespace ePubFix
                 {
                     doc_author = docPdf.Info.Author;
                 }
+                doc_title = System.Security.SecurityElement.Escape(doc_title);
+                doc_author = System.Security.SecurityElement.Escape(doc_author);
 
 
                 int target_resolution = Convert.ToInt32(cPDF.b_resolution);
@@ -420,7 +422,7 @@ namespace ePubFix
                                 // Example: LLX 100 at 150 dpi gives 208.333….
                                 string att_left = (attachment.Rect.LLX * target_resolution / 72d).ToString();
                                 string att_top = ((docPdf.Pages[page_num].Rect.Height - attachment.Rect.LLY) * target_resolution / 72d).ToString();
-                                att_top = (double.Parse(att_top) - attachment.Rect.Height).ToString();
+                                att_top = (double.Parse(att_top) - attachment.Rect.Height * target_resolution / 72d).ToString();
 
                                 string att_width = "";
                                 string att_height = "";
@@ -723,6 +725,7 @@ namespace ePubFix
                         {
                             using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(start))
                             {
+                                process.StandardOutput.ReadToEnd();
                                 process.WaitForExit();
                             }
                         }
@@ -738,6 +741,7 @@ namespace ePubFix
                             {
                                 using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(start))
                                 {
+                                    process.StandardOutput.ReadToEnd();
                                     process.WaitForExit();
                                 }
                             }
@@ -762,6 +766,7 @@ namespace ePubFix
                             {
                                 using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(start))
                                 {
+                                    process.StandardOutput.ReadToEnd();
                                     process.WaitForExit();
                                 }
                             }
@@ -780,6 +785,7 @@ namespace ePubFix
                             {
                                 using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(start))
                                 {
+                                    process.StandardOutput.ReadToEnd();
                                     process.WaitForExit();
                                 }
                             }
@@ -958,8 +964,8 @@ namespace ePubFix
                 css_text_kf += ResourceTable.ReadString(7901);
                 css_text_kf += ResourceTable.ReadString(7233);
                 css_text_kf += ResourceTable.ReadString(7940);
-                css_text_kf = css_text_kf + ResourceTable.ReadString(7971) + page_width.ToString() + ResourceTable.ReadString(7271);
-                css_text_kf = css_text_kf + ResourceTable.ReadString(7986) + page_height.ToString() + ResourceTable.ReadString(7271);
+                css_text_kf = css_text_kf + ResourceTable.ReadString(7971) + kf_width.ToString() + ResourceTable.ReadString(7271);
+                css_text_kf = css_text_kf + ResourceTable.ReadString(7986) + kf_height.ToString() + ResourceTable.ReadString(7271);
                 css_text_kf += ResourceTable.ReadString(7872);
                 css_text_kf += ResourceTable.ReadString(8003);
                 css_text_kf += ResourceTable.ReadString(7233);
@@ -1274,6 +1280,7 @@ namespace ePubFix
                         {
                             using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(start))
                             {
+                                process.StandardOutput.ReadToEnd();
                                 process.WaitForExit();
                             }
                         }

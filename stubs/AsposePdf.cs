@@ -27,19 +27,19 @@ namespace Aspose.Pdf
 	}
 
 	/// <summary>
-	/// A rectangle in PDF points: lower-left corner, width and height.
+	/// A rectangle in PDF points, made from its lower-left and upper-right corners.
 	/// </summary>
 	public class Rectangle
 	{
-		public Rectangle(double llx, double lly, double width, double height)
+		public Rectangle(double llx, double lly, double urx, double ury)
 		{
 			LLX = llx;
 			LLY = lly;
-			Width = width;
-			Height = height;
+			Width = urx - llx;
+			Height = ury - lly;
 		}
 
-		internal Rectangle(PdfRectangle box) : this(box.Left, box.Bottom, box.Width, box.Height)
+		internal Rectangle(PdfRectangle box) : this(box.Left, box.Bottom, box.Right, box.Top)
 		{
 		}
 
