@@ -25,23 +25,19 @@ namespace ePubFix
 
 		private KryptonLabel sourcePathLabel;
 
-		private KryptonTextBox outputPathBox;
+		private KryptonTextBox authorBox;
 
-		private KryptonLabel outputPathLabel;
+		private KryptonLabel authorLabel;
 
 		private KryptonTextBox titleBox;
 
 		private KryptonLabel titleLabel;
 
-		/// <summary>
-		/// OutputPathBox and outputPathBox are separate controls; C# tells them apart by case
-		/// alone.
-		/// </summary>
 		private KryptonTextBox OutputPathBox;
 
-		private KryptonLabel authorLabel;
+		private KryptonLabel outputPathLabel;
 
-		private KryptonButton saveButton;
+		private KryptonButton browseOutputButton;
 
 		private KryptonButton cancelButton;
 
@@ -55,43 +51,43 @@ namespace ePubFix
 
 		private LinkLabel helpLink;
 
-		private CheckBox backupCheckBox;
+		private CheckBox kindleCheckBox;
 
-		private KryptonLabel encodingLabel;
+		private KryptonLabel kindleLabel;
 
-		private KryptonTextBox VoiceNameBox;
+		private KryptonTextBox VoicePageListBox;
 
-		private ComboBox VoiceComboBox;
+		private ComboBox VoicePagesComboBox;
 
-		private KryptonLabel VoiceLabel;
+		private KryptonLabel VoicePagesLabel;
 
 		private CheckBox UseVoiceCheckBox;
 
-		private KryptonLabel imageQualityLabel;
+		private KryptonLabel readAloudLabel;
 
 		private ComboBox VoiceListComboBox;
 
-		private KryptonLabel maxWidthLabel;
+		private KryptonLabel voiceListLabel;
 
-		private KryptonLabel maxHeightLabel;
+		private KryptonLabel topMarginLabel;
 
 		private KryptonNumericUpDown TopMarginUpDown;
 
-		private KryptonLabel qualityLabel;
+		private KryptonLabel bottomMarginLabel;
 
 		private KryptonNumericUpDown BottomMarginUpDown;
 
-		private KryptonLabel dpiLabel;
+		private KryptonLabel leftMarginLabel;
 
 		private KryptonNumericUpDown LeftMarginUpDown;
 
-		private KryptonLabel compressionLabel;
+		private KryptonLabel rightMarginLabel;
 
 		private KryptonNumericUpDown RightMarginUpDown;
 
 		private CheckBox UseMarginsCheckBox;
 
-		private KryptonLabel embedFontsLabel;
+		private KryptonLabel cropLabel;
 
 		private CheckBox flattenCheck;
 
@@ -101,9 +97,9 @@ namespace ePubFix
 
 		private KryptonLabel marginLabel;
 
-		private KryptonNumericUpDown marginUpDown;
+		private KryptonNumericUpDown resolutionUpDown;
 
-		private KryptonLabel marginUnitLabel;
+		private KryptonLabel resolutionLabel;
 
 		/// <summary>
 		/// DoWork handlers on this worker run off the UI thread, so they must not touch the
@@ -118,7 +114,7 @@ namespace ePubFix
 		/// </summary>
 		private string currentFilePath = "";
 
-		private string workingFolder = "";
+		private string conversionLog = "";
 
 		private string tempFolder = "";
 
@@ -140,11 +136,11 @@ namespace ePubFix
 
 		private string sourceHtml = "";
 
-		private string encodingText = "";
+		private string voicedText = "";
 
 		private int errorCount = 0;
 
-		private string tocText = "";
+		private string voiceName = "";
 
 		/// <summary>
 		/// ArrayList holds untyped items, so readers must cast each one.
@@ -177,7 +173,7 @@ namespace ePubFix
 			{
 				VoiceListComboBox.SelectedIndex = 0;
 			}
-			VoiceComboBox.SelectedIndex = 0;
+			VoicePagesComboBox.SelectedIndex = 0;
 			OnVoiceCheckedChanged(sender, e);
 		}
 
@@ -223,18 +219,19 @@ namespace ePubFix
 		private void OnVoiceCheckedChanged(object sender, EventArgs e)
 		{
 			bool voice = UseVoiceCheckBox.Checked;
-			VoiceLabel.Visible = voice;
-			VoiceComboBox.Visible = voice;
+			VoicePagesLabel.Visible = voice;
+			VoicePagesComboBox.Visible = voice;
 			VoiceListComboBox.Enabled = voice;
-			VoiceNameBox.Visible = voice && VoiceComboBox.SelectedIndex == 1;
+			VoicePageListBox.Visible = voice && VoicePagesComboBox.SelectedIndex == 1;
 		}
 
 		/// <summary>
-		/// The first choice reads every page aloud, the second the pages typed into VoiceNameBox.
+		/// The first choice reads every page aloud, the second the pages typed into
+		/// VoicePageListBox.
 		/// </summary>
-		private void OnVoiceSelectedIndexChanged(object sender, EventArgs e)
+		private void OnVoicePagesSelectedIndexChanged(object sender, EventArgs e)
 		{
-			VoiceNameBox.Visible = VoiceComboBox.SelectedIndex == 1;
+			VoicePageListBox.Visible = VoicePagesComboBox.SelectedIndex == 1;
 		}
 
 		private void OnAboutLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -285,19 +282,19 @@ namespace ePubFix
 				}
 				catch (FormatException)
 				{
-					statusLabel.Values.Text = "The pages to read aloud can't be read: " + VoiceNameBox.Text;
+					statusLabel.Values.Text = "The pages to read aloud can't be read: " + VoicePageListBox.Text;
 					return;
 				}
 			}
 
-			tocText = VoiceListComboBox.Text;
+			voiceName = VoiceListComboBox.Text;
 			PdfJob job = new PdfJob();
 			job.usrfolder = OutputPathBox.Text;
 			job.b_filename = Path.GetFileNameWithoutExtension(InputPathBox.Text);
 			job.b_title = titleBox.Text;
-			job.b_author = outputPathBox.Text;
-			job.b_resolution = marginUpDown.Value.ToString(CultureInfo.InvariantCulture);
-			job.b_kf = backupCheckBox.Checked;
+			job.b_author = authorBox.Text;
+			job.b_resolution = resolutionUpDown.Value.ToString(CultureInfo.InvariantCulture);
+			job.b_kf = kindleCheckBox.Checked;
 
 			try
 			{
@@ -326,7 +323,7 @@ namespace ePubFix
 		{
 			progressBar.Visible = false;
 			fixButton.Enabled = true;
-			statusLabel.Values.Text = workingFolder == "" ? "The conversion finished." : workingFolder;
+			statusLabel.Values.Text = conversionLog == "" ? "The conversion finished." : conversionLog;
 		}
 
 		/// <summary>
@@ -350,17 +347,17 @@ namespace ePubFix
 
 		/// <summary>
 		/// Whether the page is read aloud: every page with the first page choice, the pages listed
-		/// in VoiceNameBox (such as "1,3-5") with the second. A list that can't be read throws a
-		/// FormatException, whatever the page.
+		/// in VoicePageListBox (such as "1,3-5") with the second. A list that can't be read throws
+		/// a FormatException, whatever the page.
 		/// </summary>
 		private bool check_audio_custom_page(int page)
 		{
-			if (VoiceComboBox.SelectedIndex != 1)
+			if (VoicePagesComboBox.SelectedIndex != 1)
 			{
 				return true;
 			}
 			bool listed = false;
-			foreach (string part in VoiceNameBox.Text.Split(','))
+			foreach (string part in VoicePageListBox.Text.Split(','))
 			{
 				string[] range = part.Split('-');
 				if (range.Length > 2)
@@ -447,7 +444,7 @@ namespace ePubFix
 				}
 				catch (Exception ex)
 				{
-					workingFolder = workingFolder + ex.Message;
+					conversionLog = conversionLog + ex.Message;
 				}
 				if (File.Exists(mp3))
 				{

@@ -25,12 +25,12 @@ namespace ePubFix
         #region UserFunction
         /// <summary>
         /// Runs the whole conversion for one job on the calling thread. Every error is caught, and
-        /// its message is appended to workingFolder instead of being thrown, so callers check
-        /// workingFolder afterwards. It is reset to empty at the start.
+        /// its message is appended to conversionLog instead of being thrown, so callers check
+        /// conversionLog afterwards. It is reset to empty at the start.
         /// </summary>
         public void convert_start(PdfJob cPDF)
         {
-            workingFolder = "";
+            conversionLog = "";
 
             try
             {
@@ -260,9 +260,9 @@ namespace ePubFix
                 string new_txt_folder = cPDF.usrfolder + ResourceTable.ReadString(2424) + txtfilename;
                 string new_txt_kf_folder = cPDF.usrfolder + ResourceTable.ReadString(2424) + txtfilename + ResourceTable.ReadString(2615);
 
-                string new_timages_folder = "";
-                string new_bimages_folder = "";
-                string new_kfimages_folder = "";
+                string new_kf_images_folder = "";
+                string new_kf_content_folder = "";
+                string new_kf_pages_folder = "";
 
                 if (cPDF.b_kf)
                 {
@@ -271,23 +271,23 @@ namespace ePubFix
                         Directory.CreateDirectory(new_txt_kf_folder);
                     }
 
-                    new_timages_folder = new_txt_kf_folder + ResourceTable.ReadString(2622);
-                    new_bimages_folder = new_txt_kf_folder + ResourceTable.ReadString(2635);
-                    new_kfimages_folder = new_txt_kf_folder + ResourceTable.ReadString(2644);
+                    new_kf_images_folder = new_txt_kf_folder + ResourceTable.ReadString(2622);
+                    new_kf_content_folder = new_txt_kf_folder + ResourceTable.ReadString(2635);
+                    new_kf_pages_folder = new_txt_kf_folder + ResourceTable.ReadString(2644);
 
-                    if (!Directory.Exists(new_timages_folder))
+                    if (!Directory.Exists(new_kf_images_folder))
                     {
-                        Directory.CreateDirectory(new_timages_folder);
+                        Directory.CreateDirectory(new_kf_images_folder);
                     }
 
-                    if (!Directory.Exists(new_bimages_folder))
+                    if (!Directory.Exists(new_kf_content_folder))
                     {
-                        Directory.CreateDirectory(new_bimages_folder);
+                        Directory.CreateDirectory(new_kf_content_folder);
                     }
 
-                    if (!Directory.Exists(new_kfimages_folder))
+                    if (!Directory.Exists(new_kf_pages_folder))
                     {
-                        Directory.CreateDirectory(new_kfimages_folder);
+                        Directory.CreateDirectory(new_kf_pages_folder);
                     }
 
                 }
@@ -347,19 +347,19 @@ namespace ePubFix
                 File.Copy(Application.StartupPath + ResourceTable.ReadString(2934), new_txt_folder + ResourceTable.ReadString(2999), true);
                 File.Copy(Application.StartupPath + ResourceTable.ReadString(3046), new_txt_folder + ResourceTable.ReadString(3083), true);
 
-                string c_content_contentst = File.ReadAllText(Application.StartupPath + ResourceTable.ReadString(3102));
-                c_content_contentst = c_content_contentst.Replace(ResourceTable.ReadString(3149), ResourceTable.ReadString(3218) + doc_title + ResourceTable.ReadString(3251));
-                c_content_contentst = c_content_contentst.Replace(ResourceTable.ReadString(3288), ResourceTable.ReadString(3361) + doc_author + ResourceTable.ReadString(3396));
-                c_content_contentst = c_content_contentst.Replace(ResourceTable.ReadString(3435), ResourceTable.ReadString(3504) + doc_title + ResourceTable.ReadString(3537));
-                File.WriteAllText(new_txt_folder_src_path + ResourceTable.ReadString(3574), c_content_contentst);
+                string content_text = File.ReadAllText(Application.StartupPath + ResourceTable.ReadString(3102));
+                content_text = content_text.Replace(ResourceTable.ReadString(3149), ResourceTable.ReadString(3218) + doc_title + ResourceTable.ReadString(3251));
+                content_text = content_text.Replace(ResourceTable.ReadString(3288), ResourceTable.ReadString(3361) + doc_author + ResourceTable.ReadString(3396));
+                content_text = content_text.Replace(ResourceTable.ReadString(3435), ResourceTable.ReadString(3504) + doc_title + ResourceTable.ReadString(3537));
+                File.WriteAllText(new_txt_folder_src_path + ResourceTable.ReadString(3574), content_text);
 
                 if (cPDF.b_kf)
                 {
-                    c_content_contentst = File.ReadAllText(Application.StartupPath + ResourceTable.ReadString(3591));
-                    c_content_contentst = c_content_contentst.Replace(ResourceTable.ReadString(3149), ResourceTable.ReadString(3218) + doc_title + ResourceTable.ReadString(3251));
-                    c_content_contentst = c_content_contentst.Replace(ResourceTable.ReadString(3288), ResourceTable.ReadString(3361) + doc_author + ResourceTable.ReadString(3396));
-                    c_content_contentst = c_content_contentst.Replace(ResourceTable.ReadString(3537), doc_title + ResourceTable.ReadString(3537));
-                    File.WriteAllText(new_txt_kf_folder + ResourceTable.ReadString(3574), c_content_contentst);
+                    content_text = File.ReadAllText(Application.StartupPath + ResourceTable.ReadString(3591));
+                    content_text = content_text.Replace(ResourceTable.ReadString(3149), ResourceTable.ReadString(3218) + doc_title + ResourceTable.ReadString(3251));
+                    content_text = content_text.Replace(ResourceTable.ReadString(3288), ResourceTable.ReadString(3361) + doc_author + ResourceTable.ReadString(3396));
+                    content_text = content_text.Replace(ResourceTable.ReadString(3537), doc_title + ResourceTable.ReadString(3537));
+                    File.WriteAllText(new_txt_kf_folder + ResourceTable.ReadString(3574), content_text);
                 }
 
                 // fileList is a field and is cleared here, so attachments from an earlier job do
@@ -607,7 +607,7 @@ namespace ePubFix
                     {
                         probar_update(ResourceTable.ReadString(6626), docPdf.Pages.Count, image_num);
 
-                        using (System.IO.FileStream oImageStream = new System.IO.FileStream(new_timages_folder + ResourceTable.ReadString(4109) + image_num + ResourceTable.ReadString(2082), System.IO.FileMode.Create))
+                        using (System.IO.FileStream oImageStream = new System.IO.FileStream(new_kf_images_folder + ResourceTable.ReadString(4109) + image_num + ResourceTable.ReadString(2082), System.IO.FileMode.Create))
                         {
                             Aspose.Pdf.Devices.Resolution resolution = new Aspose.Pdf.Devices.Resolution(96);
                             Aspose.Pdf.Devices.JpegDevice target_device = new Aspose.Pdf.Devices.JpegDevice(resolution, 100);
@@ -621,12 +621,12 @@ namespace ePubFix
                     {
                         if (File.Exists(cPDF.usrfolder + ResourceTable.ReadString(2505)))
                         {
-                            File.Copy(cPDF.usrfolder + ResourceTable.ReadString(2505), new_timages_folder + ResourceTable.ReadString(2484), true);
+                            File.Copy(cPDF.usrfolder + ResourceTable.ReadString(2505), new_kf_images_folder + ResourceTable.ReadString(2484), true);
                             File.Delete(cPDF.usrfolder + ResourceTable.ReadString(2505));
                         }
                         else
                         {
-                            File.Copy(new_timages_folder + ResourceTable.ReadString(6659), new_timages_folder + ResourceTable.ReadString(2484), true);
+                            File.Copy(new_kf_images_folder + ResourceTable.ReadString(6659), new_kf_images_folder + ResourceTable.ReadString(2484), true);
                         }
                     }
                     catch
@@ -663,7 +663,7 @@ namespace ePubFix
                 }
                 catch (Exception ex)
                 {
-                    workingFolder = workingFolder + ex.Message.ToString();
+                    conversionLog = conversionLog + ex.Message.ToString();
                 }
 
                 string[] extracted_files = Directory.GetFiles(new_content_folder, ResourceTable.ReadString(6830));
@@ -695,7 +695,7 @@ namespace ePubFix
                     string[] kf_files = Directory.GetFiles(new_content_folder, ResourceTable.ReadString(6830));
                     foreach (string kf_file in kf_files)
                     {
-                        File.Copy(kf_file, new_bimages_folder + ResourceTable.ReadString(2424) + Path.GetFileName(kf_file), true);
+                        File.Copy(kf_file, new_kf_content_folder + ResourceTable.ReadString(2424) + Path.GetFileName(kf_file), true);
                     }
                 }
 
@@ -731,10 +731,10 @@ namespace ePubFix
                         }
                         catch (Exception ex)
                         {
-                            workingFolder = workingFolder + ex.Message.ToString();
+                            conversionLog = conversionLog + ex.Message.ToString();
                         }
 
-                        start.Arguments = ResourceTable.ReadString(7009) + font_file + ResourceTable.ReadString(6823) + new_bimages_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7018);
+                        start.Arguments = ResourceTable.ReadString(7009) + font_file + ResourceTable.ReadString(6823) + new_kf_content_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7018);
                         if (cPDF.b_kf)
                         {
                             try
@@ -772,14 +772,14 @@ namespace ePubFix
                             }
                             catch (Exception ex)
                             {
-                                workingFolder = workingFolder + ex.Message.ToString();
+                                conversionLog = conversionLog + ex.Message.ToString();
                             }
                         }
 
                         if (cPDF.b_kf)
                         {
-                            font_in = new_bimages_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7029);
-                            font_out = new_bimages_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7055);
+                            font_in = new_kf_content_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7029);
+                            font_out = new_kf_content_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7055);
                             start.Arguments = ResourceTable.ReadString(7064) + font_in + ResourceTable.ReadString(7073) + font_out + ResourceTable.ReadString(6589);
                             try
                             {
@@ -805,7 +805,7 @@ namespace ePubFix
                             File.Delete(new_content_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7029));
                             if (cPDF.b_kf)
                             {
-                                File.Delete(new_bimages_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7029));
+                                File.Delete(new_kf_content_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7029));
                             }
                         }
                         catch
@@ -814,7 +814,7 @@ namespace ePubFix
                     }
                     catch (Exception ex)
                     {
-                        workingFolder = workingFolder + ex.Message.ToString();
+                        conversionLog = conversionLog + ex.Message.ToString();
                     }
                 }
 
@@ -833,7 +833,7 @@ namespace ePubFix
 
                     if (cPDF.b_kf)
                     {
-                        System.Drawing.Image k_img = System.Drawing.Image.FromFile(new_timages_folder + ResourceTable.ReadString(6659));
+                        System.Drawing.Image k_img = System.Drawing.Image.FromFile(new_kf_images_folder + ResourceTable.ReadString(6659));
                         kf_width = k_img.Size.Width;
                         kf_height = k_img.Size.Height;
                         k_img.Dispose();
@@ -973,11 +973,11 @@ namespace ePubFix
                 File.WriteAllText(new_content_folder + ResourceTable.ReadString(8040), css_text);
                 if (cPDF.b_kf)
                 {
-                    File.WriteAllText(new_bimages_folder + ResourceTable.ReadString(8040), css_text_kf);
+                    File.WriteAllText(new_kf_content_folder + ResourceTable.ReadString(8040), css_text_kf);
                 }
 
                 AppHelper.get_image_size(new_images_folder + ResourceTable.ReadString(2484), ref page_width, ref page_height);
-                AppHelper.get_image_size(new_timages_folder + ResourceTable.ReadString(2484), ref kf_width, ref kf_height);
+                AppHelper.get_image_size(new_kf_images_folder + ResourceTable.ReadString(2484), ref kf_width, ref kf_height);
 
                 string cover_html = ResourceTable.ReadString(8059);
                 cover_html += ResourceTable.ReadString(8092);
@@ -997,7 +997,7 @@ namespace ePubFix
                     cover_html = cover_html + ResourceTable.ReadString(8230) + kf_width.ToString() + ResourceTable.ReadString(8305) + kf_height.ToString() + ResourceTable.ReadString(8324);
                     cover_html += ResourceTable.ReadString(8333);
                     cover_html = cover_html + ResourceTable.ReadString(8780) + kf_width.ToString() + ResourceTable.ReadString(8659) + kf_height.ToString() + ResourceTable.ReadString(8680);
-                    File.WriteAllText(new_kfimages_folder + ResourceTable.ReadString(8757), cover_html);
+                    File.WriteAllText(new_kf_pages_folder + ResourceTable.ReadString(8757), cover_html);
                 }
 
                 int p_filenumber = 1;
@@ -1008,14 +1008,14 @@ namespace ePubFix
                     // Each page writes a positioned text file to the content folder and an HTML
                     // page file to the pages folder. When the Kindle edition is on, it writes the
                     // same pair into the Kindle folders at 96 dpi.
-                    ArrayList curi = (ArrayList)textInfo[p_filenumber - 1];
+                    ArrayList page_texts = (ArrayList)textInfo[p_filenumber - 1];
                     string svg_text = "";
                     string svg_text_kf = "";
                     string page_html = "";
                     string page_html_kf = "";
 
                     AppHelper.get_image_size(new_images_folder + ResourceTable.ReadString(4109) + p_filenumber.ToString() + ResourceTable.ReadString(2082), ref page_width, ref page_height);
-                    AppHelper.get_image_size(new_timages_folder + ResourceTable.ReadString(4109) + p_filenumber.ToString() + ResourceTable.ReadString(2082), ref kf_width, ref kf_height);
+                    AppHelper.get_image_size(new_kf_images_folder + ResourceTable.ReadString(4109) + p_filenumber.ToString() + ResourceTable.ReadString(2082), ref kf_width, ref kf_height);
 
                     page_html += ResourceTable.ReadString(9011);
                     page_html += ResourceTable.ReadString(9044);
@@ -1045,14 +1045,14 @@ namespace ePubFix
                         page_html_kf += ResourceTable.ReadString(10184);
                     }
 
-                    // encodingText is a field, and it is reset here for each page so voiced text
+                    // voicedText is a field, and it is reset here for each page so voiced text
                     // does not carry over between pages.
-                    encodingText = "";
-                    ArrayList audio_timings = new ArrayList();
+                    voicedText = "";
+                    ArrayList voiced_span_starts = new ArrayList();
 
-                    for (int t = 0; t < curi.Count; t++)
+                    for (int t = 0; t < page_texts.Count; t++)
                     {
-                        tInfo curtinfo = (tInfo)curi[t];
+                        tInfo curtinfo = (tInfo)page_texts[t];
                         int text_id = t + 1;
 
                         // The values are rounded to whole points before scaling, so a fractional
@@ -1077,12 +1077,12 @@ namespace ePubFix
                         new_cur_text = new_cur_text.Replace(ResourceTable.ReadString(10225), ResourceTable.ReadString(10228));
 
                         // On voiced pages the span is not written here. Its opening markup is
-                        // queued in audio_timings and its text in encodingText, and both are
+                        // queued in voiced_span_starts and its text in voicedText, and both are
                         // emitted after the loop, paired by position.
                         if (UseVoiceCheckBox.Checked && check_audio_custom_page(p_filenumber))
                         {
-                            encodingText = encodingText + new_cur_text + ResourceTable.ReadString(10237);
-                            audio_timings.Add(ResourceTable.ReadString(10240) + text_id.ToString() + ResourceTable.ReadString(10261) + curtinfo.p_fontid + ResourceTable.ReadString(10280) + text_id.ToString() + ResourceTable.ReadString(10291));
+                            voicedText = voicedText + new_cur_text + ResourceTable.ReadString(10237);
+                            voiced_span_starts.Add(ResourceTable.ReadString(10240) + text_id.ToString() + ResourceTable.ReadString(10261) + curtinfo.p_fontid + ResourceTable.ReadString(10280) + text_id.ToString() + ResourceTable.ReadString(10291));
                         }
 
                         // This replacement comes before hex conversion. The read-aloud path
@@ -1117,7 +1117,7 @@ namespace ePubFix
 
                     if (UseVoiceCheckBox.Checked && check_audio_custom_page(p_filenumber))
                     {
-                        string read_aloud_text = encodingText.Replace(ResourceTable.ReadString(10401), "");
+                        string read_aloud_text = voicedText.Replace(ResourceTable.ReadString(10401), "");
                         // Undo the escaping done per fragment, in reverse order of how it was
                         // applied, so the speech engine gets plain text. Reordering these steps
                         // could undo a sequence that another step produced.
@@ -1127,27 +1127,27 @@ namespace ePubFix
                         read_aloud_text = read_aloud_text.Replace(ResourceTable.ReadString(10228), ResourceTable.ReadString(10225));
                         read_aloud_text = read_aloud_text.Replace(ResourceTable.ReadString(10202), ResourceTable.ReadString(10199));
 
-                        this.read_aloud_html(read_aloud_text, read_aloud_folder, new_pages_folder, p_filenumber.ToString(), tocText);
+                        this.read_aloud_html(read_aloud_text, read_aloud_folder, new_pages_folder, p_filenumber.ToString(), voiceName);
 
                         // The first and last replacements send one sequence through a placeholder
                         // and back, so the middle replacement leaves that sequence as it was. Keep
                         // the three steps in this order.
-                        encodingText = AppHelper.Text2HexaConversion(encodingText);
-                        encodingText = encodingText.Replace(ResourceTable.ReadString(10406), ResourceTable.ReadString(10425));
-                        encodingText = encodingText.Replace(ResourceTable.ReadString(1825), ResourceTable.ReadString(10296));
-                        encodingText = encodingText.Replace(ResourceTable.ReadString(10425), ResourceTable.ReadString(10406));
+                        voicedText = AppHelper.Text2HexaConversion(voicedText);
+                        voicedText = voicedText.Replace(ResourceTable.ReadString(10406), ResourceTable.ReadString(10425));
+                        voicedText = voicedText.Replace(ResourceTable.ReadString(1825), ResourceTable.ReadString(10296));
+                        voicedText = voicedText.Replace(ResourceTable.ReadString(10425), ResourceTable.ReadString(10406));
 
                         // The pairing below is by index. Each voiced fragment added one delimiter
-                        // to encodingText, and after the replacements above, each fragment's text
+                        // to voicedText, and after the replacements above, each fragment's text
                         // must come out as exactly one '\n'-separated piece. If a piece is lost or
                         // an extra one appears, text lands under the wrong span. If there are
                         // fewer pieces than timings, the index throws and the catch at the end
                         // stops the whole conversion.
-                        string[] split_read_aloud = encodingText.Split('\n');
+                        string[] split_read_aloud = voicedText.Split('\n');
 
-                        for (int i = 0; i < audio_timings.Count; i++)
+                        for (int i = 0; i < voiced_span_starts.Count; i++)
                         {
-                            page_html = page_html + audio_timings[i].ToString() + split_read_aloud[i] + ResourceTable.ReadString(10184);
+                            page_html = page_html + voiced_span_starts[i].ToString() + split_read_aloud[i] + ResourceTable.ReadString(10184);
                         }
                     }
 
@@ -1155,30 +1155,30 @@ namespace ePubFix
                     {
                         for (int i = 0; i < fileList.Count; i++)
                         {
-                            string[] new_split_custom_shapes = fileList[i].ToString().Split('|');
+                            string[] att_fields = fileList[i].ToString().Split('|');
 
-                            string new_custom_page = new_split_custom_shapes[0];
-                            string new_custom_file = new_split_custom_shapes[1];
-                            string new_custom_pos_l = new_split_custom_shapes[2];
-                            string new_custom_pos_t = new_split_custom_shapes[3];
-                            string new_custom_width = new_split_custom_shapes[4];
-                            string new_custom_height = new_split_custom_shapes[5];
-                            string new_custom_type = new_split_custom_shapes[6];
+                            string att_page = att_fields[0];
+                            string att_file = att_fields[1];
+                            string att_left = att_fields[2];
+                            string att_top = att_fields[3];
+                            string att_width = att_fields[4];
+                            string att_height = att_fields[5];
+                            string att_type = att_fields[6];
 
                             // fileList holds attachments for every page, so each page picks out
                             // its own by comparing page-number strings.
-                            if (new_custom_page == p_filenumber.ToString())
+                            if (att_page == p_filenumber.ToString())
                             {
-                                string new_custom_ext = Path.GetExtension(new_custom_file);
-                                new_custom_ext = new_custom_ext.Replace(ResourceTable.ReadString(7238), "");
+                                string att_ext = Path.GetExtension(att_file);
+                                att_ext = att_ext.Replace(ResourceTable.ReadString(7238), "");
 
-                                if (new_custom_type == ResourceTable.ReadString(4413))
+                                if (att_type == ResourceTable.ReadString(4413))
                                 {
-                                    page_html = page_html + ResourceTable.ReadString(10454) + new_custom_pos_l + ResourceTable.ReadString(10571) + new_custom_pos_t + ResourceTable.ReadString(10588) + new_custom_file + ResourceTable.ReadString(10645) + new_custom_ext + ResourceTable.ReadString(10674);
+                                    page_html = page_html + ResourceTable.ReadString(10454) + att_left + ResourceTable.ReadString(10571) + att_top + ResourceTable.ReadString(10588) + att_file + ResourceTable.ReadString(10645) + att_ext + ResourceTable.ReadString(10674);
                                 }
-                                else if (new_custom_type == ResourceTable.ReadString(4424))
+                                else if (att_type == ResourceTable.ReadString(4424))
                                 {
-                                    page_html = page_html + ResourceTable.ReadString(10703) + new_custom_width + ResourceTable.ReadString(10146) + new_custom_height + ResourceTable.ReadString(10784) + new_custom_pos_l + ResourceTable.ReadString(10571) + new_custom_pos_t + ResourceTable.ReadString(10588) + new_custom_file + ResourceTable.ReadString(10841) + new_custom_ext + ResourceTable.ReadString(10870);
+                                    page_html = page_html + ResourceTable.ReadString(10703) + att_width + ResourceTable.ReadString(10146) + att_height + ResourceTable.ReadString(10784) + att_left + ResourceTable.ReadString(10571) + att_top + ResourceTable.ReadString(10588) + att_file + ResourceTable.ReadString(10841) + att_ext + ResourceTable.ReadString(10870);
                                 }
                             }
                         }
@@ -1192,8 +1192,8 @@ namespace ePubFix
                     File.WriteAllText(new_pages_folder + ResourceTable.ReadString(4109) + p_filenumber.ToString() + ResourceTable.ReadString(10966), page_html);
                     if (cPDF.b_kf)
                     {
-                        File.WriteAllText(new_bimages_folder + ResourceTable.ReadString(4109) + p_filenumber.ToString() + ResourceTable.ReadString(10957), svg_text_kf);
-                        File.WriteAllText(new_kfimages_folder + ResourceTable.ReadString(4109) + p_filenumber.ToString() + ResourceTable.ReadString(10966), page_html_kf);
+                        File.WriteAllText(new_kf_content_folder + ResourceTable.ReadString(4109) + p_filenumber.ToString() + ResourceTable.ReadString(10957), svg_text_kf);
+                        File.WriteAllText(new_kf_pages_folder + ResourceTable.ReadString(4109) + p_filenumber.ToString() + ResourceTable.ReadString(10966), page_html_kf);
                     }
 
                     p_filenumber++;
@@ -1251,7 +1251,7 @@ namespace ePubFix
                 }
                 catch (Exception ex)
                 {
-                    workingFolder = workingFolder + ex.Message.ToString();
+                    conversionLog = conversionLog + ex.Message.ToString();
                 }
 
                 Directory.SetCurrentDirectory(cPDF.usrfolder);
@@ -1286,7 +1286,7 @@ namespace ePubFix
                         }
                         catch (Exception ex)
                         {
-                            workingFolder = workingFolder + ex.Message.ToString();
+                            conversionLog = conversionLog + ex.Message.ToString();
                         }
                     }
 
@@ -1308,7 +1308,7 @@ namespace ePubFix
 
             } catch (Exception ex)
             {
-                workingFolder = workingFolder + ex.Message.ToString();
+                conversionLog = conversionLog + ex.Message.ToString();
             }
             
         }

@@ -67,8 +67,8 @@ namespace ePubFix.Tests
 				Window.Get<KryptonTextBox>(form, "InputPathBox").Text = WritePdf();
 				Window.Get<KryptonTextBox>(form, "OutputPathBox").Text = output;
 				Window.Get<CheckBox>(form, "UseVoiceCheckBox").Checked = true;
-				Window.Get<ComboBox>(form, "VoiceComboBox").SelectedIndex = 1;
-				Window.Get<KryptonTextBox>(form, "VoiceNameBox").Text = "1,x";
+				Window.Get<ComboBox>(form, "VoicePagesComboBox").SelectedIndex = 1;
+				Window.Get<KryptonTextBox>(form, "VoicePageListBox").Text = "1,x";
 
 				Window.Get<KryptonButton>(form, "fixButton").PerformClick();
 
@@ -112,8 +112,8 @@ namespace ePubFix.Tests
 		{
 			using (MForm form = Window.Open())
 			{
-				Window.Get<ComboBox>(form, "VoiceComboBox").SelectedIndex = 1;
-				Window.Get<KryptonTextBox>(form, "VoiceNameBox").Text = "1, 3-5";
+				Window.Get<ComboBox>(form, "VoicePagesComboBox").SelectedIndex = 1;
+				Window.Get<KryptonTextBox>(form, "VoicePageListBox").Text = "1, 3-5";
 
 				Assert.True((bool)Window.Call(form, "check_audio_custom_page", 1));
 				Assert.False((bool)Window.Call(form, "check_audio_custom_page", 2));
@@ -121,10 +121,10 @@ namespace ePubFix.Tests
 				Assert.True((bool)Window.Call(form, "check_audio_custom_page", 5));
 				Assert.False((bool)Window.Call(form, "check_audio_custom_page", 6));
 
-				Window.Get<KryptonTextBox>(form, "VoiceNameBox").Text = "2-3-4";
+				Window.Get<KryptonTextBox>(form, "VoicePageListBox").Text = "2-3-4";
 				Assert.Throws<FormatException>(() => Window.Call(form, "check_audio_custom_page", 2));
 
-				Window.Get<ComboBox>(form, "VoiceComboBox").SelectedIndex = 0;
+				Window.Get<ComboBox>(form, "VoicePagesComboBox").SelectedIndex = 0;
 				Assert.True((bool)Window.Call(form, "check_audio_custom_page", 6));
 			}
 		}

@@ -16,8 +16,8 @@ namespace ePubFix.Tests
 				Assert.Contains("English_(America)", voices.Items.Cast<object>());
 				Assert.Equal(0, voices.SelectedIndex);
 				Assert.False(voices.Enabled);
-				Assert.Equal(0, Window.Get<ComboBox>(form, "VoiceComboBox").SelectedIndex);
-				Assert.False(Window.Get<ComboBox>(form, "VoiceComboBox").Visible);
+				Assert.Equal(0, Window.Get<ComboBox>(form, "VoicePagesComboBox").SelectedIndex);
+				Assert.False(Window.Get<ComboBox>(form, "VoicePagesComboBox").Visible);
 				Assert.True(Window.Get<KryptonButton>(form, "fixButton").Visible);
 			}
 		}

@@ -28,11 +28,11 @@ namespace ePubFix.Tests
 			using (MForm form = Window.Open())
 			{
 				CheckBox readAloud = Window.Get<CheckBox>(form, "UseVoiceCheckBox");
-				ComboBox pageChoice = Window.Get<ComboBox>(form, "VoiceComboBox");
-				KryptonTextBox pageList = Window.Get<KryptonTextBox>(form, "VoiceNameBox");
+				ComboBox pageChoice = Window.Get<ComboBox>(form, "VoicePagesComboBox");
+				KryptonTextBox pageList = Window.Get<KryptonTextBox>(form, "VoicePageListBox");
 
 				readAloud.Checked = true;
-				Assert.True(Window.Get<KryptonLabel>(form, "VoiceLabel").Visible);
+				Assert.True(Window.Get<KryptonLabel>(form, "VoicePagesLabel").Visible);
 				Assert.True(pageChoice.Visible);
 				Assert.True(Window.Get<ComboBox>(form, "VoiceListComboBox").Enabled);
 				Assert.False(pageList.Visible);
@@ -41,7 +41,7 @@ namespace ePubFix.Tests
 				Assert.True(pageList.Visible);
 
 				readAloud.Checked = false;
-				Assert.False(Window.Get<KryptonLabel>(form, "VoiceLabel").Visible);
+				Assert.False(Window.Get<KryptonLabel>(form, "VoicePagesLabel").Visible);
 				Assert.False(pageChoice.Visible);
 				Assert.False(pageList.Visible);
 				Assert.False(Window.Get<ComboBox>(form, "VoiceListComboBox").Enabled);
