@@ -649,7 +649,6 @@ namespace ePubFix
                 // text blanking and annotation removal done above exist only in the in-memory
                 // docPdf.
                 start.Arguments = ResourceTable.ReadString(6756) + currentFilePath + ResourceTable.ReadString(6823) + new_content_folder + ResourceTable.ReadString(6589);
-                string result = "";
                 try
                 {
                     using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(start))
@@ -657,13 +656,13 @@ namespace ePubFix
                         // Standard output is read to the end before WaitForExit. A redirected
                         // child that fills its output buffer would otherwise block while this
                         // thread waits for it to exit.
-                        result = process.StandardOutput.ReadToEnd();
+                        process.StandardOutput.ReadToEnd();
                         process.WaitForExit();
                     }
                 }
                 catch (Exception ex)
                 {
-                    conversionLog = conversionLog + ex.Message.ToString();
+                    conversionLog = conversionLog + ex.Message;
                 }
 
                 string[] extracted_files = Directory.GetFiles(new_content_folder, ResourceTable.ReadString(6830));
@@ -731,7 +730,7 @@ namespace ePubFix
                         }
                         catch (Exception ex)
                         {
-                            conversionLog = conversionLog + ex.Message.ToString();
+                            conversionLog = conversionLog + ex.Message;
                         }
 
                         start.Arguments = ResourceTable.ReadString(7009) + font_file + ResourceTable.ReadString(6823) + new_kf_content_folder + ResourceTable.ReadString(2424) + font_name + ResourceTable.ReadString(7018);
@@ -772,7 +771,7 @@ namespace ePubFix
                             }
                             catch (Exception ex)
                             {
-                                conversionLog = conversionLog + ex.Message.ToString();
+                                conversionLog = conversionLog + ex.Message;
                             }
                         }
 
@@ -814,7 +813,7 @@ namespace ePubFix
                     }
                     catch (Exception ex)
                     {
-                        conversionLog = conversionLog + ex.Message.ToString();
+                        conversionLog = conversionLog + ex.Message;
                     }
                 }
 
@@ -1245,13 +1244,13 @@ namespace ePubFix
                 {
                     using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(start))
                     {
-                        result = process.StandardOutput.ReadToEnd();
+                        process.StandardOutput.ReadToEnd();
                         process.WaitForExit();
                     }
                 }
                 catch (Exception ex)
                 {
-                    conversionLog = conversionLog + ex.Message.ToString();
+                    conversionLog = conversionLog + ex.Message;
                 }
 
                 Directory.SetCurrentDirectory(cPDF.usrfolder);
@@ -1286,7 +1285,7 @@ namespace ePubFix
                         }
                         catch (Exception ex)
                         {
-                            conversionLog = conversionLog + ex.Message.ToString();
+                            conversionLog = conversionLog + ex.Message;
                         }
                     }
 
@@ -1308,7 +1307,7 @@ namespace ePubFix
 
             } catch (Exception ex)
             {
-                conversionLog = conversionLog + ex.Message.ToString();
+                conversionLog = conversionLog + ex.Message;
             }
             
         }
