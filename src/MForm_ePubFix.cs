@@ -181,7 +181,7 @@ namespace ePubFix
                         new_font_size = new_textFragment.TextState.FontSize.ToString();
                         new_color = AppHelper.HexConverter(new_textFragment.TextState.ForegroundColor);
 
-                        bool new_chk_fontembed = false;
+                        bool new_font_listed = false;
                         string new_fontid = "";
                         // A style is deduplicated on the exact strings for color, family and size.
                         // Fragments that match all three share one font id, and one CSS rule is
@@ -192,11 +192,11 @@ namespace ePubFix
                             if (new_curfont_info.f_color == new_color && new_curfont_info.f_fontfamily == new_font_family && new_curfont_info.f_fontsize == new_font_size)
                             {
                                 new_fontid = new_curfont_info.f_fontid;
-                                new_chk_fontembed = true;
+                                new_font_listed = true;
                                 break;
                             }
                         }
-                        if (!new_chk_fontembed)
+                        if (!new_font_listed)
                         {
                             // The counter is incremented before use, so the first style gets the
                             // id suffix 2, the next 3, and so on. Suffix 1 is never assigned here.
